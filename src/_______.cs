@@ -36,7 +36,7 @@ namespace カメラロールをバックアップ
             }
             else
             {
-                DateTime dat作成日付 = File.GetLastWriteTime(apath).Date;
+                DateTime dat作成日付 = File.GetCreationTime(apath).Date;
                 DateTime dat更新日付 = File.GetLastWriteTime(apath).Date;
                 if (dat更新日付.CompareTo(dat作成日付) < 0) // 年月日の比較である。
                 {
