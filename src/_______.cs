@@ -137,24 +137,35 @@ namespace カメラロールをバックアップ
             if (str撮影時間 != "EXIF情報なし" && str撮影時間 != "アンサポートファイル")
             {
                 // The offsets assume the EXIF layout "yyyy:MM:dd HH:mm:ss", so "2021:05:03
-                // 14:07:09" gives 2021, 5, 3, 14, 7, 9. A shorter or non-numeric string throws
-                // here.
-                int 年 = int.Parse(str撮影時間.Substring(0, 4));
-                int 月 = int.Parse(str撮影時間.Substring(5, 2));
-                int 日 = int.Parse(str撮影時間.Substring(8, 2));
-                int 時 = int.Parse(str撮影時間.Substring(11, 2));
-                int 分 = int.Parse(str撮影時間.Substring(14, 2));
-                int 秒 = int.Parse(str撮影時間.Substring(17, 2));
-                int ミリ秒 = 0;
-                // An all-zero date such as "0000:00:00 00:00:00" yields null, since DateTime
-                // cannot hold year 0.
-                if (年 != 0)
+                // 14:07:09" gives 2021, 5, 3, 14, 7, 9. A blank, short or malformed string, or an
+                // impossible date such as month 0, gives null, as the date is unknown.
+                try
                 {
-                    DateTime 日時 = new DateTime(年, 月, 日, 時, 分, 秒, ミリ秒);
-                    dat撮影時間 = 日時;
-                    return dat撮影時間;
+                    int 年 = int.Parse(str撮影時間.Substring(0, 4));
+                    int 月 = int.Parse(str撮影時間.Substring(5, 2));
+                    int 日 = int.Parse(str撮影時間.Substring(8, 2));
+                    int 時 = int.Parse(str撮影時間.Substring(11, 2));
+                    int 分 = int.Parse(str撮影時間.Substring(14, 2));
+                    int 秒 = int.Parse(str撮影時間.Substring(17, 2));
+                    int ミリ秒 = 0;
+                    // An all-zero date such as "0000:00:00 00:00:00" yields null, since DateTime
+                    // cannot hold year 0.
+                    if (年 != 0)
+                    {
+                        DateTime 日時 = new DateTime(年, 月, 日, 時, 分, 秒, ミリ秒);
+                        dat撮影時間 = 日時;
+                        return dat撮影時間;
+                    }
+                    else
+                    {
+                        return default(DateTime?);
+                    }
                 }
-                else
+                catch (FormatException)
+                {
+                    return default(DateTime?);
+                }
+                catch (ArgumentOutOfRangeException)
                 {
                     return default(DateTime?);
                 }

@@ -14,6 +14,8 @@ namespace カメラロールをバックアップ.Tests
             Assert.Equal(new DateTime(2021, 5, 3, 14, 7, 9), cls.日時に変換("2021:05:03 14:07:09"));
             Assert.Null(cls.日時に変換("0000:00:00 00:00:00"));
             Assert.Null(cls.日時に変換("EXIF情報なし"));
+            Assert.Null(cls.日時に変換("    :  :     :  :  "));
+            Assert.Null(cls.日時に変換("2021:00:03 14:07:09"));
         }
 
         [Fact]
