@@ -90,8 +90,11 @@ namespace カメラロールをバックアップ
             // The selected item is a drive root such as "D:\", which gives "D:\SavedPictures".
             保存先To = (DrivesComboBox.SelectionBoxItem?.ToString() + "SavedPictures");
             Directory.CreateDirectory(保存先To);
-            // The arguments are not used.
+            // The arguments are not used. The button is off while DoEvents lets input through,
+            // so a second click cannot start a nested run.
+            BackupButton.IsEnabled = false;
             Execute_Click(null, null);
+            BackupButton.IsEnabled = true;
 
         }
         private void Execute_Click(object sender, RoutedEventArgs e)
@@ -143,11 +146,19 @@ namespace カメラロールをバックアップ
 
                 // This does nothing if the folder already exists.
                 Directory.CreateDirectory(str分類先);
+                bool 既にある = File.Exists(str分類先 + @"\" + Path.GetFileName(file));
                 try
                 {
                     // Copy never overwrites. If the name already exists in the target folder it
-                    // throws, the path is logged and the loop moves on.
+                    // throws, the path is logged and the loop moves on. Any other failure, such
+                    // as a full disk or denied access, is shown and ends the backup.
                     File.Copy(file, str分類先 + @"\" + Path.GetFileName(file));
+                }
+                catch (Exception ex) when (!既にある)
+                {
+                    MessageBox.Show(file + "をコピーできませんでした。\n" + ex.Message, appName,
+                        MessageBoxButton.OK, MessageBoxImage.Error);
+                    return;
                 }
                 catch
                 {
