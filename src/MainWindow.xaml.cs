@@ -146,13 +146,14 @@ namespace カメラロールをバックアップ
 
                 // This does nothing if the folder already exists.
                 Directory.CreateDirectory(str分類先);
-                bool 既にある = File.Exists(str分類先 + @"\" + Path.GetFileName(file));
+                string コピー先 = str分類先 + @"\" + Path.GetFileName(file);
+                bool 既にある = File.Exists(コピー先);
                 try
                 {
                     // Copy never overwrites. If the name already exists in the target folder it
                     // throws, the path is logged and the loop moves on. Any other failure, such
                     // as a full disk or denied access, is shown and ends the backup.
-                    File.Copy(file, str分類先 + @"\" + Path.GetFileName(file));
+                    File.Copy(file, コピー先);
                 }
                 catch (Exception ex) when (!既にある)
                 {
