@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Windows.Media.Imaging;
 
 namespace カメラロールをバックアップ
@@ -15,7 +14,7 @@ namespace カメラロールをバックアップ
         public string[] フォルダのファイルの一覧の取得(string folderPath)
         {
             // Only top-level files are listed, and subfolders are not searched.
-            return Directory.GetFiles(folderPath).ToArray();
+            return Directory.GetFiles(folderPath);
         }
 
         /// <summary>
@@ -25,14 +24,12 @@ namespace カメラロールをバックアップ
         /// <returns>撮影年月日</returns>
         public DateTime? 撮影年月日の取得(string apath)
         {
-            String str撮影時間;
-            str撮影時間 = this.EXIF情報の取得(apath);
+            string str撮影時間 = this.EXIF情報の取得(apath);
             // Either sentinel text means there is no usable EXIF date, so the file date is used
             // instead.
             if (str撮影時間 != "EXIF情報なし" && str撮影時間 != "System.String[]")
             {
-                DateTime? dat = this.日時に変換(str撮影時間);
-                return dat;
+                return this.日時に変換(str撮影時間);
             }
             else
             {
@@ -80,8 +77,7 @@ namespace カメラロールをバックアップ
                 }
                 catch (NullReferenceException)
                 {
-                    wk = "EXIF情報なし";
-                    return wk;
+                    return "EXIF情報なし";
                 }
 
                 if (bRes)
@@ -133,7 +129,6 @@ namespace カメラロールをバックアップ
 
         public DateTime? 日時に変換(string str撮影時間)
         {
-            DateTime? dat撮影時間;
             if (str撮影時間 != "EXIF情報なし" && str撮影時間 != "アンサポートファイル")
             {
                 // The offsets assume the EXIF layout "yyyy:MM:dd HH:mm:ss", so "2021:05:03
@@ -152,27 +147,25 @@ namespace カメラロールをバックアップ
                     // cannot hold year 0.
                     if (年 != 0)
                     {
-                        DateTime 日時 = new DateTime(年, 月, 日, 時, 分, 秒, ミリ秒);
-                        dat撮影時間 = 日時;
-                        return dat撮影時間;
+                        return new DateTime(年, 月, 日, 時, 分, 秒, ミリ秒);
                     }
                     else
                     {
-                        return default(DateTime?);
+                        return null;
                     }
                 }
                 catch (FormatException)
                 {
-                    return default(DateTime?);
+                    return null;
                 }
                 catch (ArgumentOutOfRangeException)
                 {
-                    return default(DateTime?);
+                    return null;
                 }
             }
             else
             {
-                return default(DateTime?);
+                return null;
             }
         }
     }
