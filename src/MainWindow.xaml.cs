@@ -25,10 +25,10 @@ namespace カメラロールをバックアップ
             InitializeComponent();
             this.Title = appName;
 
-            string[] custom = Directory.GetLogicalDrives();
+            string[] drives = Directory.GetLogicalDrives();
             var list = new List<string>();
 
-            foreach (string drive in custom)
+            foreach (string drive in drives)
             {
                 if (保存できるドライブか(drive))
                 {
@@ -88,7 +88,7 @@ namespace カメラロールをバックアップ
         private void BackupButton_Click(object sender, RoutedEventArgs e)
         {
             // The selected item is a drive root such as "D:\", which gives "D:\SavedPictures".
-            保存先To = (DrivesComboBox.SelectionBoxItem?.ToString() + "SavedPictures");
+            保存先To = DrivesComboBox.SelectionBoxItem?.ToString() + "SavedPictures";
             Directory.CreateDirectory(保存先To);
             // The arguments are not used. The button is off while DoEvents lets input through,
             // so a second click cannot start a nested run.
