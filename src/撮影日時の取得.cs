@@ -55,7 +55,7 @@ namespace カメラロールをバックアップ
 
             // apath must be absolute. This runs before the try, so a relative path throws to the
             // caller.
-            System.Uri Uri_file = new Uri(apath, UriKind.Absolute);
+            Uri Uri_file = new Uri(apath, UriKind.Absolute);
             string ext = Path.GetExtension(apath).ToLower();
             if (ext != ".jpg" && ext != ".jpeg")
             {
